@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MoreMountains.NiceVibrations;
 
 public class LocalNotificationsController : MonoBehaviour
 {
@@ -31,7 +30,7 @@ public class LocalNotificationsController : MonoBehaviour
     }
 
     private void SendDailyGiftNotification(System.TimeSpan timeBeforePush){
-        string tempDescription = "Enjoy your daily bonus! Get " + GameController.dailyRewardLifesAmount + " extra lives for free!";
+        string tempDescription = "Enjoy your daily bonus! Get " + GiftMenuBehaviour.GIFT_LIFES_AMOUNT + " extra lives for free!";
 
         // Each call records a new random id so that cancelling can find every scheduled
         // notification.

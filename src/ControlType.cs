@@ -1,0 +1,6 @@
+public enum ControlType
+{
+    Accelerate,
+    TurnLeft,
+    TurnRight
+}

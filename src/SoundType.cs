@@ -1,0 +1,11 @@
+/// <summary>
+/// Index into AudioController's clip list.
+/// </summary>
+public enum SoundType
+{
+    Drink,
+    WindTubeShoot,
+    ArrowShoot,
+    PaddleSwing,
+    BoatCrash
+}

@@ -1,0 +1,8 @@
+public enum TileType
+{
+    Empty,
+    RockBig,
+    RockSmall,
+    Bottle,
+    Shoal
+}

@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LaunchTests : GameTest
+{
+    [Fact]
+    public void J1_LaunchShowsMainMenuAndLaysOutTheLevel()
+    {
+        Start(false, null);
+        Assert.DoesNotContain("MainMenu", Run("wait 0.45", "look"));
+        Assert.Contains("Menus: MainMenu", Run("wait 0.5", "look"));
+
+        var sprites = EngineHost.FindAll<SpriteRenderer>();
+        SpriteRenderer volcano = Assert.Single(sprites, s => s.name == "Volcano(Clone)");
+        Assert.Equal(-5.5f + 5f, volcano.transform.position.y);
+        foreach (string coast in new[] { "CoastLeft(Clone)", "CoastRight(Clone)" })
+            Assert.True(sprites.Where(s => s.name == coast).Max(s => s.transform.position.y) + 4f > 5.5f);
+    }
+
+    [Fact]
+    public void J2_StartShowsHudAndRunsTheClock()
+    {
+        Launch();
+        string shown = Run("click StartBtn", "wait 0.5", "look");
+        Assert.Contains("Menus: InGameHud", shown);
+        Assert.Contains("Text HudScore: 0", shown);
+        Assert.Contains("Facebook event: user_gameplays_total", shown);
+        Assert.True(EngineHost.FindAll<HeroBehaviour>()[0].transform.position.y > 0.5f);
+    }
+}
