@@ -65,12 +65,15 @@ public class AdsController
 		// ad-removal purchase.
 		InitializeRewarded();
 
-		// With ads switched off, the banner event subscriptions are skipped.
+		// With ads switched off, the banner, the interstitial and the banner event subscriptions are
+		// skipped.
 		if (isAdsDeactivated)
 		{
 			return;
 		}
 
+		InitializeBanner();
+		InitializeInterstetial();
 		SubscribeToEvents();
 	}
 
@@ -150,6 +153,28 @@ public class AdsController
 
 	public static void ShowInterstetial()
 	{
+		if (isAdsDeactivated)
+		{
+			return;
+		}
+
+		currentAmountOfDeaths++;
+		if (currentAmountOfDeaths < AMOUNT_OF_DEATHS_TO_SHOW_INTERSTETIAL)
+		{
+			return;
+		}
+
+		currentAmountOfDeaths = 0;
+		if (interstitial != null && interstitial.IsLoaded())
+		{
+			AnalyticsController.InterstetialAdsLoaded();
+			interstitial.Show();
+			AnalyticsController.InterstetialAdsWatched();
+		}
+		else
+		{
+			AnalyticsController.InterstetialAdsFailedToLoad();
+		}
 	}
 
 	private static void OnBannerLoaded(object sender, EventArgs e)
@@ -198,11 +223,26 @@ public class AdsController
 
 	public static void SetBannerActive(bool active)
 	{
+		if (bannerView == null)
+		{
+			return;
+		}
+
+		if (active)
+		{
+			bannerView.Show();
+			AnalyticsController.BannerAdsWatched();
+		}
+		else
+		{
+			bannerView.Hide();
+		}
 	}
 
 	public static void NoAdsPurchased(Product product)
 	{
-		// Persisted flag; on the next start Initialize skips the banner subscriptions.
+		// Persisted flag; on the next start Initialize skips the banner, the interstitial and the banner
+		// subscriptions.
 		DataController.isAdsDeactivated = true;
 
 		SetBannerActive(false);

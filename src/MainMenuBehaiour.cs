@@ -33,6 +33,7 @@ public class MainMenuBehaiour : MenuBehaviour
         base.Initialize();
 
         startBtn.onClick.AddListener(StartBtnPressed);
+        heartsMenuBtn.onClick.AddListener(HeartsMenuBtnPressed);
         leaderboardBtn.onClick.AddListener(LeaderboardBtnPressed);
 
         // RemoveAllListeners drops any inspector-wired handlers, so only the two below run when

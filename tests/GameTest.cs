@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using MarchingBytes;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,14 @@ public abstract class GameTest : IDisposable
         foreach (string command in commands)
             Program.Execute(command);
         return Since(start);
+    }
+
+    /// <summary>Puts a rock on the boat and runs until it has crashed.</summary>
+    protected string Crash()
+    {
+        Vector3 boat = EngineHost.FindAll<HeroBehaviour>()[0].transform.position;
+        EasyObjectPool.instance.GetObjectFromPool("RockSmall", boat + new Vector3(0f, 0.3f, 0f), Quaternion.identity);
+        return Run("wait 0.2");
     }
 
     /// <summary>Everything printed so far.</summary>
