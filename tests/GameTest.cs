@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using MarchingBytes;
 using UnityEngine;
 using Xunit;
@@ -45,6 +46,9 @@ public abstract class GameTest : IDisposable
         int start = output.GetStringBuilder().Length;
         Start(tutorialDone, saved);
         Run("wait 1");
+        // The game's Firebase check completes on another thread; wait for it as the player would.
+        FieldInfo firebaseReady = typeof(FirebaseController).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic);
+        SpinWait.SpinUntil(() => (bool)firebaseReady.GetValue(null), 5000);
         return Since(start);
     }
 
@@ -60,9 +64,26 @@ public abstract class GameTest : IDisposable
     /// <summary>Puts a rock on the boat and runs until it has crashed.</summary>
     protected string Crash()
     {
-        Vector3 boat = EngineHost.FindAll<HeroBehaviour>()[0].transform.position;
-        EasyObjectPool.instance.GetObjectFromPool("RockSmall", boat + new Vector3(0f, 0.3f, 0f), Quaternion.identity);
+        Place("RockSmall", Boat.position + new Vector3(0f, 0.3f, 0f));
         return Run("wait 0.2");
+    }
+
+    protected Transform Boat { get { return EngineHost.FindAll<HeroBehaviour>()[0].transform; } }
+
+    /// <summary>Switches the boat's collider off, so a long run meets no hazard.</summary>
+    protected void Untouchable()
+    {
+        Boat.GetComponent<BoxCollider2D>().enabled = false;
+    }
+
+    protected static GameObject Place(string pool, Vector3 position)
+    {
+        return EasyObjectPool.instance.GetObjectFromPool(pool, position, Quaternion.identity);
+    }
+
+    protected static T Find<T>(string name) where T : Component
+    {
+        return EngineHost.FindAll<T>().FirstOrDefault(c => c.name == name);
     }
 
     /// <summary>Everything printed so far.</summary>
