@@ -45,11 +45,16 @@ public abstract class GameTest : IDisposable
     {
         int start = output.GetStringBuilder().Length;
         Start(tutorialDone, saved);
+        Ready();
+        return Since(start);
+    }
+
+    /// <summary>Runs a started launch until the main menu shows and the game's Firebase check, done on another thread, is over.</summary>
+    protected void Ready()
+    {
         Run("wait 1");
-        // The game's Firebase check completes on another thread; wait for it as the player would.
         FieldInfo firebaseReady = typeof(FirebaseController).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic);
         SpinWait.SpinUntil(() => (bool)firebaseReady.GetValue(null), 5000);
-        return Since(start);
     }
 
     /// <summary>Runs host commands and returns what they printed; no exception may be logged.</summary>
