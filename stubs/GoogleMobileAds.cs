@@ -34,7 +34,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     /// <summary>What the three ad kinds share: loading and the events it raises.</summary>

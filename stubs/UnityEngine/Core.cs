@@ -154,8 +154,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>With worldPositionStays false the local values are kept, as the editor builds a scene.</summary>
         public void SetParent(Transform newParent, bool worldPositionStays)

@@ -46,7 +46,6 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public int pixelWidth = 1080;
         public int pixelHeight = 1920;
