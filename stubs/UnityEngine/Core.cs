@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
+        public override bool Equals(object other) { return other is Object o ? ReferenceEquals(this, o) : other == null && destroyed; }
         public override int GetHashCode() { return id; }
 
         public static void Destroy(Object obj)

@@ -136,6 +136,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip oneShot) { Debug.Log("Sound: " + oneShot.name); }
         public void Play() { Debug.Log("Sound loop: " + clip.name); }
-        public void Stop() { Debug.Log("Sound loop stopped"); }
+        public void Stop() { Debug.Log("Sound loop stopped" + (clip == null ? "" : ": " + clip.name)); }
     }
 }
