@@ -18,7 +18,6 @@ namespace UnityEngine
             public IEnumerator body;
             public int frame;
             public double until;
-            public bool realtime;
             public bool done;
         }
 
@@ -33,8 +32,8 @@ namespace UnityEngine
         private static int templates;
         private static string pendingScene;
         private static int frame;
-        private static double gameTime;
-        private static double realTime;
+        /// <summary>Game time; with no time scale it is also the unscaled time.</summary>
+        private static double time;
         internal static Touch[] touches = new Touch[0];
         internal static KeyCode[] keys = new KeyCode[0];
 
@@ -86,8 +85,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = deltaTime;
             Time.unscaledDeltaTime = deltaTime;
-            gameTime += deltaTime;
-            realTime += deltaTime;
+            time += deltaTime;
 
             foreach (MonoBehaviour behaviour in LiveBehaviours())
             {
@@ -104,7 +102,7 @@ namespace UnityEngine
             }
             foreach (Routine routine in routines.ToList())
             {
-                if (!routine.done && routine.frame < frame && (routine.realtime ? realTime : gameTime) >= routine.until)
+                if (!routine.done && routine.frame < frame && time >= routine.until)
                     Advance(routine);
             }
             routines.RemoveAll(r => r.done);
@@ -424,11 +422,10 @@ namespace UnityEngine
                 return;
             }
             routine.frame = frame;
-            routine.realtime = routine.body.Current is WaitForSecondsRealtime;
             if (routine.body.Current is WaitForSeconds wait)
-                routine.until = gameTime + wait.seconds;
+                routine.until = time + wait.seconds;
             else if (routine.body.Current is WaitForSecondsRealtime realtimeWait)
-                routine.until = realTime + realtimeWait.seconds;
+                routine.until = time + realtimeWait.seconds;
             else
                 routine.until = 0.0;
         }
@@ -437,7 +434,7 @@ namespace UnityEngine
         #region physics
         private static void StepTriggers()
         {
-            List<Collider2D> colliders = FindAll<Collider2D>().Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = EnabledColliders();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -459,6 +456,12 @@ namespace UnityEngine
                 SendTrigger(a, "OnTriggerExit2D", b);
                 SendTrigger(b, "OnTriggerExit2D", a);
             }
+        }
+
+        /// <summary>The colliders that take part in triggers and overlap queries.</summary>
+        internal static List<Collider2D> EnabledColliders()
+        {
+            return FindAll<Collider2D>().Where(c => c.enabled).ToList();
         }
 
         private static void SendTrigger(Collider2D self, string message, Collider2D other)

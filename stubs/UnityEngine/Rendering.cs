@@ -97,7 +97,7 @@ namespace UnityEngine
         /// <summary>A collider within the circle, or null.</summary>
         public static Collider2D OverlapCircle(Vector2 point, float radius)
         {
-            return Colliders().FirstOrDefault(c =>
+            return EngineHost.EnabledColliders().FirstOrDefault(c =>
             {
                 Bounds b = c.bounds;
                 float dx = point.x - Mathf.Clamp(point.x, b.min.x, b.max.x);
@@ -110,12 +110,7 @@ namespace UnityEngine
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle)
         {
             Bounds box = new Bounds(point, size);
-            return Colliders().Where(c => c.bounds.Intersects(box)).ToArray();
-        }
-
-        private static System.Collections.Generic.IEnumerable<Collider2D> Colliders()
-        {
-            return EngineHost.FindAll<Collider2D>().Where(c => c.enabled);
+            return EngineHost.EnabledColliders().Where(c => c.bounds.Intersects(box)).ToArray();
         }
     }
 
