@@ -72,8 +72,10 @@ namespace UnityEngine.UI
 
     public class Image : Behaviour
     {
-        public float fillAmount = 1f;
+        private float fill = 1f;
         public Sprite sprite;
+
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 }
 
