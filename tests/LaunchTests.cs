@@ -26,7 +26,7 @@ public class LaunchTests : GameTest
         Assert.Contains("Menus: InGameHud", shown);
         Assert.Contains("Text HudScore: 0", shown);
         Assert.Contains("Facebook event: user_gameplays_total", shown);
-        Assert.True(EngineHost.FindAll<HeroBehaviour>()[0].transform.position.y > 0.5f);
+        Assert.True(Boat.position.y > 0.5f);
     }
 
     [Fact]
