@@ -74,7 +74,7 @@ public class BottleSpawner : MonoBehaviour
 
         if (currentTime > 0.0f)
         {
-            currentTime -= Time.deltaTime;
+            currentTime -= GameController.deltaTime;
             if (currentTime <= 0.0f)
             {
                 isSpawnTime = true;
@@ -90,7 +90,7 @@ public class BottleSpawner : MonoBehaviour
         // Counted down every gameplay frame, so double spawning ends after DoubleBoutleTime
         // seconds.
         if (doubleBoutleTime > 0.0f)
-            doubleBoutleTime -= Time.deltaTime;
+            doubleBoutleTime -= GameController.deltaTime;
     }
 
     void SpawnBottle(Func<Vector3> positionGenerator)

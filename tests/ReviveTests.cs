@@ -71,8 +71,9 @@ public class ReviveTests : GameTest
         Launch();
         Run("click StartBtn", "wait 1");
         float y = Boat.position.y;
-        Assert.Contains("Menus: PauseMenu", Run("click PauseBtn", "wait 1", "look"));
+        Assert.Contains("Menus: PauseMenu", Run("click PauseBtn", "wait 4", "look"));
         Assert.Equal(y, Boat.position.y);
+        Assert.Empty(EngineHost.FindAll<DisableObjectBehaviour>());
 
         Assert.Contains("Menus: InGameHud", Run("click ContinueBtn", "wait 0.5", "look"));
         Assert.True(Boat.position.y > y);
