@@ -90,8 +90,9 @@ public class ServiceTests : GameTest
         GameCenterController gameCenter = GameCenterController.instance;
         gameCenter.UnlockAchievement(GameCenterController.Achievements.tooHard);
         gameCenter.IncreaseAchievement(GameCenterController.Achievements.score_1, 2);
+        gameCenter.UnlockAchievement(GameCenterController.Achievements.lavaBurn);
         gameCenter.ShowAchievementUI();
-        Assert.Contains("Play Games achievements: achievement_too_hard 100, achievement_score_1 2", Printed);
+        Assert.Contains("Play Games achievements: achievement_tooHard 100, achievement_score_1 2, achievement_lavaBurn 100", Printed);
         gameCenter.LogOut();
         Assert.Equal("-1", PlayerPrefs.GetString("GCStatus"));
         Assert.DoesNotContain("signed in", Launch());
