@@ -26,10 +26,11 @@ public class AdsReviveBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// isBtnPressed is not reset here, so after one press the timer stays frozen on later showings.
+	/// isBtnPressed is reset here too, so a later showing runs its own countdown.
 	/// </summary>
 	void OnEnable()
 	{
+		isBtnPressed = false;
 		currentTimeToRevive = TIME_TO_REVIVE;
 		watchAdsBtn.interactable = true;
 	}
