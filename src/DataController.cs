@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -209,7 +210,7 @@ public class DataController
       Debug.Log((object) ("No such key: " + key));
       return 0.0f;
     }
-    return float.Parse(DataController.data[key]);
+    return float.Parse(DataController.data[key], CultureInfo.InvariantCulture);
   }
 
   public static int GetIntValue(string key)

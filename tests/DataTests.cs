@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using SimpleJSON;
 using Xunit;
@@ -17,5 +18,11 @@ public class DataTests : GameTest
         Assert.Equal(0f, DataController.GetFloatValue("NoSuchKey"));
         Assert.Null(DataController.GetStringValue("NoSuchKey"));
         Assert.Contains("No such key: NoSuchKey", Printed);
+
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        float thirstSpeed = DataController.GetFloatValue("ThirstDecreaseSpeed");
+        CultureInfo.CurrentCulture = device;
+        Assert.Equal(0.04f, thirstSpeed);
     }
 }
