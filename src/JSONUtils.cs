@@ -11,6 +11,10 @@ public static class JSONUtils
         // result.
         JSONArray array = JSON.Parse(config).AsArray;
         List <List<string>> parameters = new List<List<string>>();
+        if (array == null)
+        {
+            return parameters;
+        }
         foreach (JSONNode node in array)
         {
             List<string> parametrs = new List<string>();

@@ -52,8 +52,8 @@ namespace SimpleJSON
             }
         }
 
-        /// <summary>A node that is not an array gives an empty array.</summary>
-        public JSONArray AsArray { get { return this as JSONArray ?? (JSONArray)JSON.Parse("[]"); } }
+        /// <summary>A node that is not an array gives null.</summary>
+        public JSONArray AsArray { get { return this as JSONArray; } }
         public JSONObject AsObject { get { return this as JSONObject ?? (JSONObject)JSON.Parse("{}"); } }
 
         public static implicit operator string(JSONNode d) { return d == null ? null : d.Value; }
