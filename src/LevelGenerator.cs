@@ -425,8 +425,8 @@ public class LevelGenerator : MonoBehaviour {
 		public float shoal {get{ return probabilities [TileType.Shoal]; }}
 
 		/// <summary>
-		/// Cumulative thresholds on a 0-99 roll; the order Empty, RockSmall, RockBig, Shoal must
-		/// match GenerateTileType.
+		/// Cumulative thresholds on a 0-99 roll; the order Empty, RockSmall, RockBig, Shoal,
+		/// Bottle must match GenerateTileType.
 		/// </summary>
 		private float GetSequentProbability(TileType tilesType){
 			switch(tilesType){
@@ -451,11 +451,12 @@ public class LevelGenerator : MonoBehaviour {
 			// and 75 gives RockBig.
 			int chance = Random.Range (0, 100);
 
-			// Rolls at or above the Shoal threshold yield Empty.
+			// Rolls at or above the Bottle threshold yield Empty.
 			return chance < GetSequentProbability(TileType.Empty) ? TileType.Empty : 
 				   chance < GetSequentProbability(TileType.RockSmall) ? TileType.RockSmall : 
 				   chance < GetSequentProbability(TileType.RockBig) ? TileType.RockBig :
-				   chance < GetSequentProbability(TileType.Shoal) ? TileType.Shoal : TileType.Empty;
+				   chance < GetSequentProbability(TileType.Shoal) ? TileType.Shoal :
+				   chance < GetSequentProbability(TileType.Bottle) ? TileType.Bottle : TileType.Empty;
 		}
 	}
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -89,6 +91,14 @@ public class PlayTests : GameTest
         foreach (string coast in new[] { "CoastLeft(Clone)", "CoastRight(Clone)" })
             Assert.Contains(sprites, s => s.name == coast && Mathf.Abs(s.transform.position.y - Boat.position.y) < 4f);
         Assert.DoesNotContain(EngineHost.FindAll<BoxCollider2D>(), c => c.CompareTag("Rock") && c.transform.position.y < Boat.position.y - 7f);
+
+        Launch(saved: () =>
+        {
+            DataController.RetrieveData();
+            FieldInfo config = typeof(DataController).GetField("data", BindingFlags.Static | BindingFlags.NonPublic);
+            ((Dictionary<string, string>)config.GetValue(null))["Probabilities"] = "[[1000, 50, 0, 0, 50, 0]]";
+        });
+        Assert.Contains(EngineHost.FindAll<SpriteRenderer>(), s => s.name == "Bottle(Clone)");
     }
 
     [Fact]
