@@ -9,10 +9,16 @@ public class MenuBehaviour : MonoBehaviour
     /// </summary>
     protected float appearSpeedCoeff = 3f;
     protected float disappearSpeedCoeff = 6f;
+    private IEnumerator disappearRoutine;
 
     public virtual void Appear()
     {
         canvasGroup.interactable = true;
+        // A fade-out still running would deactivate the menu just shown.
+        if (disappearRoutine != null)
+        {
+            StopCoroutine(disappearRoutine);
+        }
         // Unity cannot start a coroutine on an inactive GameObject, so activate first.
         SetActive(true);
         StartCoroutine(AppearRoutine());
@@ -38,7 +44,8 @@ public class MenuBehaviour : MonoBehaviour
         // Starting a coroutine on an inactive object fails.
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(DisappearRoutine());
+            disappearRoutine = DisappearRoutine();
+            StartCoroutine(disappearRoutine);
         }
     }
 
