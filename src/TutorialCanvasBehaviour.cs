@@ -71,21 +71,20 @@ public class TutorialCanvasBehaviour : MonoBehaviour
 
                 FirstPartFinished();
             }
-            else
-            {
-                // Keyboard path: needs A and D pressed down in the same frame.
-                if (Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.D))
-                {
-                    EventAggregator.ControlInput.Publish(ControlType.Accelerate);
-
-                    FirstPartFinished();
-                }
-            }
         }
         else
         {
             isLeftTapped = false;
             isRightTapped = false;
+        }
+
+        // Keyboard path: needs A and D pressed down in the same frame while step 3 shows, with no
+        // button tap first.
+        if (step3.activeSelf && Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.D))
+        {
+            EventAggregator.ControlInput.Publish(ControlType.Accelerate);
+
+            FirstPartFinished();
         }
 
         // Keeps sending Accelerate each frame until the countdown ends, then starts the second
