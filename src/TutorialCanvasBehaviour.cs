@@ -78,8 +78,8 @@ public class TutorialCanvasBehaviour : MonoBehaviour
             isRightTapped = false;
         }
 
-        // Keyboard path: needs A and D pressed down in the same frame while step 3 shows, with no
-        // button tap first.
+        // Keyboard path: needs A and D pressed down in the same frame while step 3 shows; no button
+        // tap is needed.
         if (step3.activeSelf && Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.D))
         {
             EventAggregator.ControlInput.Publish(ControlType.Accelerate);
@@ -155,7 +155,7 @@ public class TutorialCanvasBehaviour : MonoBehaviour
 
     private void FirstPartFinished()
     {
-        // Guards against double calls, since both tap paths can fire on consecutive frames of the
+        // Guards against double calls, since the tap path fires again on each later frame of the
         // window.
         if (isFirstPartFinished)
         {
