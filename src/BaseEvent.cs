@@ -8,11 +8,11 @@ public class BaseEvent
   public Subscription Subscribe(Action callback)
   {
     this._callbacks.Add(callback);
-    return new Subscription((Action) (() =>
+    return new Subscription(() =>
     {
       if (this._callbacks.Contains(callback))
         this._callbacks.Remove(callback);
-    }));
+    });
   }
 
   /// <summary>

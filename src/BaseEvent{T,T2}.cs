@@ -8,15 +8,16 @@ public class BaseEvent<T, T2>
   public Subscription Subscribe(Action<T, T2> callback)
   {
     this._callbacks.Add(callback);
-    return new Subscription((Action) (() =>
+    return new Subscription(() =>
     {
       if (this._callbacks.Contains(callback))
         this._callbacks.Remove(callback);
-    }));
+    });
   }
 
   /// <summary>
-  /// Unlike the one- and two-type events, foreach throws if a handler unsubscribes during publish.
+  /// Unlike the parameterless and one-type events, foreach throws if a handler unsubscribes during
+  /// publish.
   /// </summary>
   public void Publish(T arg, T2 arg2)
   {
