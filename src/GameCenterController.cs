@@ -37,15 +37,15 @@ public class GameCenterController : MonoBehaviour
   {
     // Only the first instance subscribes and activates Play Games; later copies from scene reloads
     // are destroyed.
-    if ((UnityEngine.Object) GameCenterController.instance == (UnityEngine.Object) null)
+    if (GameCenterController.instance == null)
     {
-      this.subscriptionsList.Add(EventAggregator.LeaderboardScoreUpdated.Subscribe(new Action<int>(this.UploadToMainLeaderboard)));
+      this.subscriptionsList.Add(EventAggregator.LeaderboardScoreUpdated.Subscribe(this.UploadToMainLeaderboard));
       GameCenterController.instance = this;
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
       GooglePlayGames.PlayGamesPlatform.Activate();
     }
     else
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
   }
 
   /// <summary>
@@ -53,9 +53,9 @@ public class GameCenterController : MonoBehaviour
   /// </summary>
   private void Start()
   {
-    if (!(PlayerPrefs.GetString("GCStatus", "0") == "1"))
+    if (PlayerPrefs.GetString(GAME_CENTER_STATUS_SAVE, "0") != USED)
       return;
-    Social.localUser.Authenticate((Action<bool>) (arg1 => this.HandleAuthenticateResult(arg1, (Action) null)));
+    Social.localUser.Authenticate(success => this.HandleAuthenticateResult(success, null));
   }
 
   /// <summary>
@@ -65,7 +65,7 @@ public class GameCenterController : MonoBehaviour
   {
     if (success)
     {
-      PlayerPrefs.SetString("GCStatus", "1");
+      PlayerPrefs.SetString(GAME_CENTER_STATUS_SAVE, USED);
       if (callback == null)
         return;
       callback();
@@ -75,7 +75,7 @@ public class GameCenterController : MonoBehaviour
   public void ShowLeadeBoards()
   {
     if (!this.isSignedIn)
-      Social.localUser.Authenticate((Action<bool>) (arg1 => this.HandleAuthenticateResult(arg1, new Action(Social.ShowLeaderboardUI))));
+      Social.localUser.Authenticate(success => this.HandleAuthenticateResult(success, Social.ShowLeaderboardUI));
     else
       Social.ShowLeaderboardUI();
   }
@@ -88,7 +88,7 @@ public class GameCenterController : MonoBehaviour
     if (!this.isSignedIn)
       return;
     // Only the Android leaderboard id is used.
-    Social.ReportScore((long) score, this.androidLeaderboardId, (Action<bool>) null);
+    Social.ReportScore(score, this.androidLeaderboardId, null);
   }
 
   /// <summary>
@@ -99,12 +99,12 @@ public class GameCenterController : MonoBehaviour
     if (!this.isSignedIn)
       return;
     GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
-    PlayerPrefs.SetString("GCStatus", "-1");
+    PlayerPrefs.SetString(GAME_CENTER_STATUS_SAVE, UNUSED);
   }
 
   public void SignIn()
   {
-    Social.localUser.Authenticate((Action<bool>) (arg1 => this.HandleAuthenticateResult(arg1, (Action) null)));
+    Social.localUser.Authenticate(success => this.HandleAuthenticateResult(success, null));
   }
 
   public void SwitchGameCenterStatus()
@@ -120,19 +120,19 @@ public class GameCenterController : MonoBehaviour
     if (!this.isSignedIn)
       return;
     // 100 percent progress unlocks a standard achievement outright.
-    Social.ReportProgress(this.GetAchievementCode(currentAchievement), 100.0, (Action<bool>) (isSuccess => {}));
+    Social.ReportProgress(this.GetAchievementCode(currentAchievement), 100.0, isSuccess => {});
   }
 
   public void IncreaseAchievement(GameCenterController.Achievements currentAchievement, int stepsToAdd)
   {
     if (this.isSignedIn)
-      GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(this.GetAchievementCode(currentAchievement), stepsToAdd, (Action<bool>) (success => {}));
+      GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(this.GetAchievementCode(currentAchievement), stepsToAdd, success => {});
   }
 
   public void ShowAchievementUI()
   {
     if (!this.isSignedIn)
-      Social.localUser.Authenticate((Action<bool>) (arg1 => this.HandleAuthenticateResult(arg1, new Action(Social.ShowAchievementsUI))));
+      Social.localUser.Authenticate(success => this.HandleAuthenticateResult(success, Social.ShowAchievementsUI));
     else
       Social.ShowAchievementsUI();
   }
@@ -147,8 +147,8 @@ public class GameCenterController : MonoBehaviour
       if (this.listOfAchievements[index].achievementId == currentAchievement)
         return this.listOfAchievements[index].achievementAndroidCode;
     }
-    Debug.LogError((object) "No such achievement");
-    return (string) null;
+    Debug.LogError("No such achievement");
+    return null;
   }
 
   private int GetAchievementCount(GameCenterController.Achievements currentAchievement)

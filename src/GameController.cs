@@ -66,14 +66,14 @@ public class GameController : MonoBehaviour
     GameController._coastSize = this.coastRenderer.bounds.size.y;
     GameController.isGameplaying = false;
     GameController.isTutorial = !DataController.GetTutorialStatus();
-    this.subscriptionList.Add(EventAggregator.PlayerHasDied.Subscribe(new Action(this.HandlePlayerDeath)));
-    this.subscriptionList.Add(EventAggregator.GameplayRequested.Subscribe(new Action(this.StartRound)));
-    this.subscriptionList.Add(EventAggregator.GameplayRestartRequested.Subscribe(new Action(this.RestartGamemplay)));
-    this.subscriptionList.Add(EventAggregator.ScoreUpdated.Subscribe(new Action<int>(this.ScoreUpdated)));
-    this.subscriptionList.Add(EventAggregator.GamePauseRequested.Subscribe(new Action<bool>(this.HandlePauseRequest)));
-    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(new Action(this.HandlePlayerRevive)));
-    this.subscriptionList.Add(EventAggregator.TutorialFinished.Subscribe(new Action(this.TutorialFinished)));
-    this.subscriptionList.Add(EventAggregator.TutorialSecondPartStarted.Subscribe(new Action(this.FreezeTime)));
+    this.subscriptionList.Add(EventAggregator.PlayerHasDied.Subscribe(this.HandlePlayerDeath));
+    this.subscriptionList.Add(EventAggregator.GameplayRequested.Subscribe(this.StartRound));
+    this.subscriptionList.Add(EventAggregator.GameplayRestartRequested.Subscribe(this.RestartGamemplay));
+    this.subscriptionList.Add(EventAggregator.ScoreUpdated.Subscribe(this.ScoreUpdated));
+    this.subscriptionList.Add(EventAggregator.GamePauseRequested.Subscribe(this.HandlePauseRequest));
+    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(this.HandlePlayerRevive));
+    this.subscriptionList.Add(EventAggregator.TutorialFinished.Subscribe(this.TutorialFinished));
+    this.subscriptionList.Add(EventAggregator.TutorialSecondPartStarted.Subscribe(this.FreezeTime));
     // The scene starts frozen; StartRound or TutorialFinished sets the clock running.
     this.FreezeTime();
   }

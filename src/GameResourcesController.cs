@@ -40,8 +40,8 @@ public class GameResourcesController : MonoBehaviour
       case TileType.Shoal:
         return this.GetShoalSprite();
       default:
-        Debug.LogWarning((object) "No such category!");
-        return (Sprite) null;
+        Debug.LogWarning("No such category!");
+        return null;
     }
   }
 }

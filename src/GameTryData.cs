@@ -24,9 +24,9 @@ public class GameTryData
   /// </summary>
   public void Subscribe()
   {
-    this.subscriptionList.Add(EventAggregator.BottlePickedUp.Subscribe(new Action(this.HandleBottlePickUp)));
-    this.subscriptionList.Add(EventAggregator.AshCloudCreated.Subscribe(new Action(this.HandleAshCloudCreation)));
-    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(new Action(this.HandleReviveRequest)));
+    this.subscriptionList.Add(EventAggregator.BottlePickedUp.Subscribe(this.HandleBottlePickUp));
+    this.subscriptionList.Add(EventAggregator.AshCloudCreated.Subscribe(this.HandleAshCloudCreation));
+    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(this.HandleReviveRequest));
   }
 
   public void Unsubscribe()
