@@ -110,7 +110,7 @@ public class ArcherBehaviour : MonoBehaviour
 
         Vector3 lookHere = newPosition - thisTransform.position;
 
-        float angle = Mathf.Atan2(lookHere.y, lookHere.x) * 57.29578f; //Radian to Degree
+        float angle = Mathf.Atan2(lookHere.y, lookHere.x) * Mathf.Rad2Deg;
         // Atan2 measures from +x, the sprite points along +y, so subtract 90 degrees. Example:
         // target straight up gives 90 - 90 = 0.
         angle -= 90.0f;

@@ -37,7 +37,7 @@ public class ArrowBehaviour : MonoBehaviour
 
         Vector3 lookHere = targetPosition - thisTransform.position;
 
-        float angle = Mathf.Atan2(lookHere.y, lookHere.x) * 57.29578f; //Radian to Degree
+        float angle = Mathf.Atan2(lookHere.y, lookHere.x) * Mathf.Rad2Deg;
         angle -= 90.0f;
 
         thisTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward); //RotationZ

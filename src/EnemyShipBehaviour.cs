@@ -34,10 +34,10 @@ public class EnemyShipBehaviour : MonoBehaviour
   {
     this.transform = base.transform;
     this.LoadConfigValues();
-    this.subscriptionList.Add(EventAggregator.TutorialFinished.Subscribe(new Action(this.TutorialFinished)));
-    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(new Action(this.HandleReviveRequest)));
-    this.subscriptionList.Add(EventAggregator.TutorialFirstPartFinished.Subscribe(new Action(this.HandleTutorialFirstPartFinish)));
-    this.subscriptionList.Add(EventAggregator.TutorialTipRequested.Subscribe(new Action<TutorialTips>(this.HandleTutorialTipRequest)));
+    this.subscriptionList.Add(EventAggregator.TutorialFinished.Subscribe(this.TutorialFinished));
+    this.subscriptionList.Add(EventAggregator.PlayerReviveRequested.Subscribe(this.HandleReviveRequest));
+    this.subscriptionList.Add(EventAggregator.TutorialFirstPartFinished.Subscribe(this.HandleTutorialFirstPartFinish));
+    this.subscriptionList.Add(EventAggregator.TutorialTipRequested.Subscribe(this.HandleTutorialTipRequest));
   }
 
   private void LoadConfigValues()
@@ -62,10 +62,9 @@ public class EnemyShipBehaviour : MonoBehaviour
       return;
     // Uses the game's scaled delta time, so the ship stands still while time is frozen.
     this.transform.position += this.transform.up * this.speed * GameController.deltaTime;
-    // 57.29578 converts radians to degrees; minus 90 turns the sprite's up axis, not its right
-    // axis, toward the hero.
-    float num = Mathf.Atan2(this.heroTransform.position.y - this.transform.position.y, this.heroTransform.position.x - this.transform.position.x) * 57.29578f - 90f;
-    this.transform.rotation = Quaternion.AngleAxis(num, Vector3.forward);
+    // Minus 90 turns the sprite's up axis, not its right axis, toward the hero.
+    float angle = Mathf.Atan2(this.heroTransform.position.y - this.transform.position.y, this.heroTransform.position.x - this.transform.position.x) * Mathf.Rad2Deg - 90f;
+    this.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
   }
 
   private void TutorialFinished()
@@ -100,7 +99,7 @@ public class EnemyShipBehaviour : MonoBehaviour
   /// </summary>
   private void HandleReviveRequest()
   {
-    this.transform.position = this.heroTransform.position - new Vector3(0.0f, 15f, 0.0f);
+    this.transform.position = this.heroTransform.position - new Vector3(0.0f, EnemyShipBehaviour.REVIVE_DISTANCE, 0.0f);
   }
 
   private void OnDestroy()
