@@ -30,8 +30,7 @@ public class DataController
   private static bool _isAudioEnabled = false;
   private static bool _isAdsDeactivated = false;
   /// <summary>
-  /// Hearts a player gets on first run; LoadHeartsAmount writes the literal 3, so keep the two in
-  /// step.
+  /// Hearts a player gets on first run.
   /// </summary>
   private const int HEART_START_AMOUNT = 3;
   private static int _heartsAmount;
@@ -53,7 +52,7 @@ public class DataController
     set
     {
       DataController._isAudioEnabled = value;
-      DataController.SetBoolValue("soundEnabledSave", DataController._isAudioEnabled);
+      DataController.SetBoolValue(DataController.SOUND_STATUS_SAVE, DataController._isAudioEnabled);
     }
   }
 
@@ -66,7 +65,7 @@ public class DataController
     set
     {
       DataController._isAdsDeactivated = value;
-      DataController.SetBoolValue("adsDeactivatedSave", DataController._isAdsDeactivated);
+      DataController.SetBoolValue(DataController.ADS_DEACTIVATED_SAVE, DataController._isAdsDeactivated);
     }
   }
 
@@ -80,7 +79,7 @@ public class DataController
     set
     {
       DataController._heartsAmount = Mathf.Max(0, value);
-      DataController.SetPrefIntValue("heartsAmountSave", DataController._heartsAmount);
+      DataController.SetPrefIntValue(DataController.HEARTS_SAVE, DataController._heartsAmount);
     }
   }
 
@@ -93,7 +92,7 @@ public class DataController
     set
     {
       DataController._adsTotalWatched = value;
-      DataController.SetPrefIntValue("adsTotalWatched", DataController._adsTotalWatched);
+      DataController.SetPrefIntValue(DataController.ADS_TOTAL_WATCHED, DataController._adsTotalWatched);
     }
   }
 
@@ -106,7 +105,7 @@ public class DataController
     set
     {
       DataController._adsBannerTotalWatched = value;
-      DataController.SetPrefIntValue("adsBannerWatched", DataController._adsBannerTotalWatched);
+      DataController.SetPrefIntValue(DataController.ADS_BANNER_WATCHED, DataController._adsBannerTotalWatched);
     }
   }
 
@@ -119,7 +118,7 @@ public class DataController
     set
     {
       DataController._adsInterstetialTotalWatched = value;
-      DataController.SetPrefIntValue("adsInterstetialWatched", DataController._adsInterstetialTotalWatched);
+      DataController.SetPrefIntValue(DataController.ADS_INTERSTETIAL_WATCHED, DataController._adsInterstetialTotalWatched);
     }
   }
 
@@ -132,7 +131,7 @@ public class DataController
     set
     {
       DataController._adsRewardedTotalWatched = value;
-      DataController.SetPrefIntValue("adsRewardedWatched", DataController._adsRewardedTotalWatched);
+      DataController.SetPrefIntValue(DataController.ADS_REWARDED_WATCHED, DataController._adsRewardedTotalWatched);
     }
   }
 
@@ -145,7 +144,7 @@ public class DataController
     set
     {
       DataController._sessionsTotalPlayed = value;
-      DataController.SetPrefIntValue("sessionsTotalPlayed", DataController._sessionsTotalPlayed);
+      DataController.SetPrefIntValue(DataController.SESSIONS_TOTAL_PLAYED, DataController._sessionsTotalPlayed);
     }
   }
 
@@ -174,13 +173,13 @@ public class DataController
     // Throws if the BaseConfig text asset is absent from Resources.
     DataController.data = JSONUtils.GetJSObjectParamsData(Resources.Load<TextAsset>("BaseConfig").text);
     DataController._isAudioEnabled = DataController.GetSoundStatus();
-    DataController._isAdsDeactivated = DataController.GetBoolValue("adsDeactivatedSave");
+    DataController._isAdsDeactivated = DataController.GetBoolValue(DataController.ADS_DEACTIVATED_SAVE);
     DataController._heartsAmount = DataController.LoadHeartsAmount();
-    DataController._adsTotalWatched = DataController.GetPrefIntValue("adsTotalWatched");
-    DataController._sessionsTotalPlayed = DataController.GetPrefIntValue("sessionsTotalPlayed");
-    DataController._adsBannerTotalWatched = DataController.GetPrefIntValue("adsBannerWatched");
-    DataController._adsInterstetialTotalWatched = DataController.GetPrefIntValue("adsInterstetialWatched");
-    DataController._adsRewardedTotalWatched = DataController.GetPrefIntValue("adsRewardedWatched");
+    DataController._adsTotalWatched = DataController.GetPrefIntValue(DataController.ADS_TOTAL_WATCHED);
+    DataController._sessionsTotalPlayed = DataController.GetPrefIntValue(DataController.SESSIONS_TOTAL_PLAYED);
+    DataController._adsBannerTotalWatched = DataController.GetPrefIntValue(DataController.ADS_BANNER_WATCHED);
+    DataController._adsInterstetialTotalWatched = DataController.GetPrefIntValue(DataController.ADS_INTERSTETIAL_WATCHED);
+    DataController._adsRewardedTotalWatched = DataController.GetPrefIntValue(DataController.ADS_REWARDED_WATCHED);
     // Must run after the flag is set; LoadDate also stores the first-launch date itself on a fresh
     // install.
     DataController._firstLaunchDate = DataController.LoadDate();
@@ -192,10 +191,10 @@ public class DataController
   /// </summary>
   public static int LoadHeartsAmount()
   {
-    if (PlayerPrefs.HasKey("heartsAmountSave"))
-      return DataController.GetPrefIntValue("heartsAmountSave");
-    DataController.SetPrefIntValue("heartsAmountSave", 3);
-    return 3;
+    if (PlayerPrefs.HasKey(DataController.HEARTS_SAVE))
+      return DataController.GetPrefIntValue(DataController.HEARTS_SAVE);
+    DataController.SetPrefIntValue(DataController.HEARTS_SAVE, DataController.HEART_START_AMOUNT);
+    return DataController.HEART_START_AMOUNT;
   }
 
   /// <summary>
@@ -207,7 +206,7 @@ public class DataController
       DataController.RetrieveData();
     if (!DataController.data.ContainsKey(key))
     {
-      Debug.Log((object) ("No such key: " + key));
+      Debug.Log("No such key: " + key);
       return 0.0f;
     }
     return float.Parse(DataController.data[key], CultureInfo.InvariantCulture);
@@ -219,7 +218,7 @@ public class DataController
       DataController.RetrieveData();
     if (!DataController.data.ContainsKey(key))
     {
-      Debug.Log((object) ("No such key: " + key));
+      Debug.Log("No such key: " + key);
       return 0;
     }
     return int.Parse(DataController.data[key]);
@@ -247,8 +246,8 @@ public class DataController
       DataController.RetrieveData();
     if (!DataController.data.ContainsKey(key))
     {
-      Debug.Log((object) ("No such key: " + key));
-      return (string) null;
+      Debug.Log("No such key: " + key);
+      return null;
     }
     return DataController.data[key];
   }
@@ -260,8 +259,7 @@ public class DataController
 
   public static void SetBoolValue(string key, bool value)
   {
-    int num = value ? 1 : 0;
-    PlayerPrefs.SetInt(key, num);
+    PlayerPrefs.SetInt(key, value ? 1 : 0);
   }
 
   /// <summary>
@@ -269,14 +267,14 @@ public class DataController
   /// </summary>
   public static bool GetSoundStatus()
   {
-    if (PlayerPrefs.HasKey("soundEnabledSave"))
-      return DataController.GetBoolValue("soundEnabledSave");
+    if (PlayerPrefs.HasKey(DataController.SOUND_STATUS_SAVE))
+      return DataController.GetBoolValue(DataController.SOUND_STATUS_SAVE);
     return true;
   }
 
   public static int GetBestScore()
   {
-    return PlayerPrefs.GetInt("bestScoreSave", 0);
+    return PlayerPrefs.GetInt(DataController.BEST_SCORE_SAVE, 0);
   }
 
   /// <summary>
@@ -286,20 +284,17 @@ public class DataController
   {
     if (newScore < DataController.GetBestScore())
       return;
-    PlayerPrefs.SetInt("bestScoreSave", newScore);
+    PlayerPrefs.SetInt(DataController.BEST_SCORE_SAVE, newScore);
   }
 
   public static bool GetTutorialStatus()
   {
-    return PlayerPrefs.GetInt("tutorialSave", 0) == 1;
+    return PlayerPrefs.GetInt(DataController.TUTORIAL_STATUS_SAVE, 0) == 1;
   }
 
   public static void SetTutorialStatus(bool isCompleted)
   {
-    int num = 0;
-    if (isCompleted)
-      num = 1;
-    PlayerPrefs.SetInt("tutorialSave", num);
+    PlayerPrefs.SetInt(DataController.TUTORIAL_STATUS_SAVE, isCompleted ? 1 : 0);
   }
 
   /// <summary>
@@ -319,14 +314,14 @@ public class DataController
   /// </summary>
   private static DateTime LoadDate()
   {
-    string str = PlayerPrefs.GetString("firstLaunchDateSave");
-    if (string.IsNullOrEmpty(str))
+    string savedDate = PlayerPrefs.GetString(DataController.FIRST_LAUNCH_SAVE);
+    if (string.IsNullOrEmpty(savedDate))
     {
       DataController._firstLaunchDate = DateTime.Now;
-      PlayerPrefs.SetString("firstLaunchDateSave", DataController._firstLaunchDate.ToString());
+      PlayerPrefs.SetString(DataController.FIRST_LAUNCH_SAVE, DataController._firstLaunchDate.ToString());
     }
     else
-      DataController._firstLaunchDate = DateTime.Parse(str);
+      DataController._firstLaunchDate = DateTime.Parse(savedDate);
     return DataController._firstLaunchDate;
   }
 }
