@@ -42,8 +42,8 @@ public class HeartSubMenuBehaviour : MenuBehaviour
 
     void OnEnable()
     {
-        // The offer text's number is fixed and not read from the product.
-        offerText.text = string.Format(OFFER_TEXT, 10);
+        // The offer text's number is the pack size, not read from the product.
+        offerText.text = string.Format(OFFER_TEXT, DataController.HEART_PACK_1_AMOUNT);
         currentAmountText.text = string.Format(HEARTS_AMOUNT_TEXT, DataController.heartsAmount);
     }
 

@@ -38,16 +38,16 @@ public class LocalNotificationsController : MonoBehaviour
     }
 
     private void GenerateGiftNotifications(){
-        if (System.DateTime.Now.Hour < 20){
+        if (System.DateTime.Now.Hour < GiftMenuBehaviour.HOUR_FOR_GIFT){
             // Whole hours only: at 14:40 this gives 6 hours, firing around 20:40.
-            System.TimeSpan tempNotificationTime = System.TimeSpan.FromHours(20 - System.DateTime.Now.Hour);
+            System.TimeSpan tempNotificationTime = System.TimeSpan.FromHours(GiftMenuBehaviour.HOUR_FOR_GIFT - System.DateTime.Now.Hour);
             SendDailyGiftNotification(tempNotificationTime);
         }
 
         for (int i = 0; i < AMOUNT_OF_NOTIFICATIONS; i++){
             // Next six evenings: at 14:00 with i = 0 it is 24 - 14 + 20 = 30 hours, 20:00
             // tomorrow.
-            System.TimeSpan tempNotificationTime = System.TimeSpan.FromHours(24 - System.DateTime.Now.Hour + 20 + 24 * i);
+            System.TimeSpan tempNotificationTime = System.TimeSpan.FromHours(24 - System.DateTime.Now.Hour + GiftMenuBehaviour.HOUR_FOR_GIFT + 24 * i);
             SendDailyGiftNotification(tempNotificationTime);
         }
     }
