@@ -22,12 +22,12 @@ public class CameraBehaviour : MonoBehaviour
     void CalculateCameraHalfWidth()
     {
         Vector3 center = transform.position;
-        // The viewport's top-right corner, despite the name, so the offsets from the centre are
-        // the half width and half height.
-        Vector3 left = GetComponent<Camera>().ViewportToWorldPoint(new Vector2(1.0f, 1.0f));
+        // The viewport's top-right corner, so the offsets from the centre are the half width and
+        // half height.
+        Vector3 topRight = GetComponent<Camera>().ViewportToWorldPoint(new Vector2(1.0f, 1.0f));
 
-        cameraHalfWidth = Mathf.Abs(center.x - left.x);
-        cameraHalfHeight = Mathf.Abs(center.y - left.y);
+        cameraHalfWidth = Mathf.Abs(center.x - topRight.x);
+        cameraHalfHeight = Mathf.Abs(center.y - topRight.y);
     }
     
     void LateUpdate()
