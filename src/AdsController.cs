@@ -101,9 +101,9 @@ public class AdsController
 
 		// A failed load immediately requests another banner, so a steady failure keeps retrying
 		// and reporting.
-		bannerView.OnAdFailedToLoad += (arg1, arg2) =>
+		bannerView.OnAdFailedToLoad += (sender, args) =>
 		{
-			LoadBanner(arg1, arg2);
+			LoadBanner(sender, args);
 			AnalyticsController.BannerAdsFailedToLoad();
 		};
 		bannerView.OnAdLoaded += OnBannerLoaded;
@@ -116,15 +116,15 @@ public class AdsController
 		rewardBasedVideo = RewardBasedVideoAd.Instance;
 
 		// Same immediate retry on failure as the banner.
-		rewardBasedVideo.OnAdFailedToLoad += (arg1, arg2) =>
+		rewardBasedVideo.OnAdFailedToLoad += (sender, args) =>
 		{
-			LoadRewarded(arg1, arg2);
+			LoadRewarded(sender, args);
 			AnalyticsController.RewardedAdsFailedToLoad();
 		};
 		rewardBasedVideo.OnAdRewarded += OnSuccessRewardedVideo;
 		// Closing the video, with or without a reward, requests the next one so a fresh ad is
 		// ready.
-		rewardBasedVideo.OnAdClosed += (arg1, arg2) =>
+		rewardBasedVideo.OnAdClosed += (sender, args) =>
 		{
 			LoadRewarded(null, null);
 		};
@@ -136,7 +136,7 @@ public class AdsController
 	{
 		interstitial = new InterstitialAd("ADMOB_INTERSTITIAL_ID_PLACEHOLDER");
 		interstitial.OnAdFailedToLoad += LoadInterstitial;
-		interstitial.OnAdClosed += (arg1, arg2) =>
+		interstitial.OnAdClosed += (sender, args) =>
 		{
 			LoadInterstitial(null, null);
 		};

@@ -69,7 +69,7 @@ public class HeroBehaviour : MonoBehaviour
         startPosition = transform.position;
         // Taken once in Awake, while the collider is enabled; revive reuses it even while the
         // collider is switched off.
-        boatColliderSize = (Vector2)mainCollider.bounds.size;
+        boatColliderSize = mainCollider.bounds.size;
 
         // Local subscriptions
 
@@ -287,7 +287,7 @@ public class HeroBehaviour : MonoBehaviour
     
     private void HandleReviveRequest()
     {
-        Vector2 currentPosition = (Vector2)transform.position;
+        Vector2 currentPosition = transform.position;
         // The boat respawns in the middle of the river at x = 0, at the height where it died.
         currentPosition.x = 0;
 
@@ -328,7 +328,7 @@ public class HeroBehaviour : MonoBehaviour
         currentPosition.y -= clearBoxSize.y / 2f;
 
         currentSpeedCoeff = 1f;
-        transform.position = (Vector3)currentPosition;
+        transform.position = currentPosition;
         transform.rotation = Quaternion.identity;
         targetRotation = Quaternion.identity;
         gameObject.SetActive(true);
